@@ -1,0 +1,31 @@
+using System;
+using Brilerel.Infrastructure;
+using Microsoft.Win32;
+namespace Brilerel.SocektServer.Services
+{
+    public static class SpectralPortHelper
+    {
+        public const int DEFAULT_MANAGEMENT_PORT = 8001;
+
+        /// <summary>
+        /// Gets spectral interface port.
+        /// </summary>
+        public static int ManagementPort
+        {
+            get
+            {
+                try
+                {
+                    // The cast needs the value stored as an int; a string value throws and the
+                    // default 8001 is returned.
+                    return (int)Registry.GetValue("HKEY_CURRENT_USER\\Software\\Atheros\\Brilerel", "SpectralPort", DEFAULT_MANAGEMENT_PORT);
+                }
+                catch (Exception ex)
+                {
+                    Logging.Info(ex.ToString());
+                    return DEFAULT_MANAGEMENT_PORT;
+                }
+            }
+        }
+    }
+}

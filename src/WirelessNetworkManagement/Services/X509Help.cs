@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using Brilerel.Infrastructure;
+
+namespace Brilerel.WirelessNetworkManagement.Services
+{
+    /// <summary>
+    /// X509 certigication certain class
+    /// </summary>
+    public static class X509Help
+    {
+        /// <summary>
+        /// Find a cert from cert list with thumbpinr.
+        /// </summary>
+        /// <param name="col">Cert list.</param>
+        /// <param name="thumbprint">Thumbprint is the hash value of cert.</param>
+        /// <returns>The cert we find.</returns>
+        public static X509Certificate2 FindX509WithThumbprint(X509Certificate2Collection col, string thumbprint)
+        {
+            // A null or empty collection gives null, the same as no match.
+            if (col == null || col.Count == 0)
+            {
+                return null;
+            }
+            foreach (X509Certificate2 type in col)
+            {
+                // The comparison ignores case, so upper and lower hex thumbprints match.
+                if (string.Compare(thumbprint, type.Thumbprint, true) == 0)
+                {
+                    return type;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Get local machine personal cert list.
+        /// </summary>
+        /// <returns>X509Certificate2 list</returns>
+        public static X509Certificate2Collection GetPersonalLocalMachineCertList()
+        {
+            return GetCertList(StoreName.My, StoreLocation.LocalMachine);
+        }
+        /// <summary>
+        /// Get user personal cert list.
+        /// </summary>
+        /// <returns>X509Certificate2 list</returns>
+        public static X509Certificate2Collection GetPersonalCurrentUserCertList()
+        {
+            return GetCertList(StoreName.My, StoreLocation.CurrentUser);
+        }
+        /// <summary>
+        /// Get trust root local machine cert list
+        /// </summary>
+        /// <returns>X509Certificate2 list</returns>
+        public static X509Certificate2Collection GetTrustRootLocalMachineCertList()
+        {
+            return GetCertList(StoreName.Root, StoreLocation.LocalMachine);
+        }
+        /// <summary>
+        /// Get trust root current user cert list
+        /// </summary>
+        /// <returns>X509Certificate2 list</returns>
+        public static X509Certificate2Collection GetTrustRootCurrentUserCertList()
+        {
+            return GetCertList(StoreName.Root, StoreLocation.CurrentUser);
+        }
+        /// <summary>
+        /// Returns null when the store cannot be opened; OpenExistingOnly stops a missing store
+        /// being created.
+        /// </summary>
+        private static X509Certificate2Collection GetCertList(StoreName type, StoreLocation location)
+        {
+            try
+            {
+                X509Store store = new X509Store(type, location);
+                store.Open(OpenFlags.OpenExistingOnly);
+                // The collection is taken before Close and is still returned after the store is
+                // closed.
+                X509Certificate2Collection collection = store.Certificates;
+                store.Close();
+
+                return collection;
+            }
+            catch (Exception ex)
+            {
+                Logging.Info(ex.Message);
+            }
+            return null;
+        }
+    }
+}
