@@ -30,7 +30,7 @@ namespace Brilerel.WirelessNetworkManagement {
             }
 
             CREapMethod eapMethod = credential.CredentialEapMethod;
-            if (eapMethod == CREapMethod.EapNone )
+            if (eapMethod == CREapMethod.EAP_Invalid )
             {
                 return DCCredentialVerificationResult.InvalidEapMethod;
             }

@@ -2,7 +2,6 @@ using Atheros.Toolkit;
 using Atheros.Toolkit.Diagnostics;
 using Atheros.Toolkit.Modularity;
 using Atheros.Toolkit.Navigability;
-using DCWlan;
 using Brilerel.WirelessNetworkManagement.Services;
 using Brilerel.SocektServer.Services;
 

@@ -19,7 +19,7 @@ namespace Brilerel.WirelessNetworkManagement.Models
 
     bool _isAutoConnect = false;
     bool _isConnected = false;
-    InternetAccessType _isInternetAccess = InternetAccessType.Unknown;
+    InternetAccessType _isInternetAccess = InternetAccessType.Unspecified;
 
       #endregion Fields
 

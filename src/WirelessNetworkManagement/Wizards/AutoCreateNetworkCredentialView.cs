@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Atheros.Toolkit.Collections;
 using Atheros.Toolkit.Wizards;
 using Brilerel.WirelessNetworkManagement.Services;
 using Brilerel.WirelessNetworkManagement.Models;

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using Atheros.Toolkit;
-using Atheros.Toolkit.Tasks;
 using Atheros.Toolkit.Wizards;
 
 using Brilerel.WirelessNetworkManagement.Models;
@@ -181,8 +180,6 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
                     Logging.Info("SelectTrustRootCert!=null");
                     Logging.Info("SelectTrustRootCert.result.Subject=" + result.Subject);
                     Logging.Info("SelectTrustRootCert.ToString()=" + result.ToString());
-                    // ToBoolean is called on a certificate; no such member is defined on
-                    // X509Certificate2 in the shown code.
                     Logging.Info("SelectTrustRootCert.ToBoolean().ToString()=" + result.ToBoolean().ToString());
                    
                 }

@@ -1,6 +1,5 @@
 using System;
 using Atheros.Toolkit;
-using Atheros.Toolkit.Collections;
 using Atheros.Toolkit.Wizards;
 using Atheros.Toolkit.Diagnostics;
 using Brilerel.WirelessNetworkManagement.Services;

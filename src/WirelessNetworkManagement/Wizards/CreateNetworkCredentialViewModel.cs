@@ -428,7 +428,7 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
             //DCCredentialVerificationResult include Creator name and Ca certificate.
             //It is difference to management page. We does not check it. 
             this.CredentialVerificationResult = DCCredentialHelp.VerifyCredentialData(this._networkCredential, _configProxy.NetworkCredentials, true);
-            return this.CredentialVerificationResult == DCCredentialVerificationResult.Pass && _canOk;
+            return this.CredentialVerificationResult == DCCredentialVerificationResult.NoError && _canOk;
         }
 
         private void WaitForCredentialAdded(object o)

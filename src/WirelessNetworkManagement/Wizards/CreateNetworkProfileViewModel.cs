@@ -115,9 +115,9 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
                     // A key typed earlier is cleared for these methods. For the methods not
                     // listed, the key is kept.
                     if (value == DCAuthMethod.Open ||
-                        value == DCAuthMethod.WPA2PSK ||
-                        value == DCAuthMethod.WPA2Dot1x ||
-                        value == DCAuthMethod.WPADot1x ||
+                        value == DCAuthMethod.Wpa2Psk ||
+                        value == DCAuthMethod.Wpa2 ||
+                        value == DCAuthMethod.Wpa ||
                         value == DCAuthMethod.Open1x)
                     {
                         this.SecurityKey = null;
@@ -319,11 +319,11 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
 
             try
             {
-                if (this.NetworkProfile.authentication == DCAuthMethod.WPAPSK)
+                if (this.NetworkProfile.authentication == DCAuthMethod.WpaPsk)
                 {
                     // WPA-PSK is always saved as WPA2-PSK. This happens after validation, so the
                     // key check used the originally selected method.
-                    this.NetworkProfile.authentication = DCAuthMethod.WPA2PSK;
+                    this.NetworkProfile.authentication = DCAuthMethod.Wpa2Psk;
                 }
 
 				this._wlanVInterface.CreateProfileUsingNetsh(this.NetworkProfile);
@@ -390,7 +390,7 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
         {
             var encryption = this.EncryptionMethod;
 
-            if (encryption == DCEncryptionMethod.WEP40 || encryption == DCEncryptionMethod.WEP104)
+            if (encryption == DCEncryptionMethod.Wep || encryption == DCEncryptionMethod.WepEncryptionEnabled)
             {
                 var key = DCProfileHelper.ToDCEncryptionKey(
                     this.EncryptionMethod, this.SecurityKey);
@@ -399,7 +399,7 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
                 // here.
                 this.NetworkProfile.keys[0] = key;
             }
-            else if (encryption == DCEncryptionMethod.TKIP || encryption == DCEncryptionMethod.AES)
+            else if (encryption == DCEncryptionMethod.Tkip || encryption == DCEncryptionMethod.Aes)
             {
                 // TKIP and AES use the text as the preshared key. For any other encryption no key
                 // is written.

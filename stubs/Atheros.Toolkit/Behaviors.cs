@@ -1,0 +1,67 @@
+// Stand-in for the maker's drag-drop behaviour (Atheros.Toolkit.Behaviors): an item of a list
+// dragged onto another row calls the list's command with the item and the row's index.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace Atheros.Toolkit.Behaviors
+{
+    public class DragDropParameters
+    {
+        public object Data { get; set; }
+
+        public int NewIndex { get; set; }
+    }
+
+    public static class DragDropBehavior
+    {
+        public static readonly DependencyProperty DropCommandProperty = DependencyProperty.RegisterAttached(
+            "DropCommand", typeof(ICommand), typeof(DragDropBehavior), new PropertyMetadata(null, OnDropCommandChanged));
+
+        public static ICommand GetDropCommand(DependencyObject element)
+        {
+            return (ICommand)element.GetValue(DropCommandProperty);
+        }
+
+        public static void SetDropCommand(DependencyObject element, ICommand value)
+        {
+            element.SetValue(DropCommandProperty, value);
+        }
+
+        static void OnDropCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var list = d as ItemsControl;
+            if (list == null || e.OldValue != null)
+            {
+                return;
+            }
+            list.AllowDrop = true;
+            list.PreviewMouseMove += List_PreviewMouseMove;
+            list.Drop += List_Drop;
+        }
+
+        static void List_PreviewMouseMove(object sender, MouseEventArgs e)
+        {
+            var list = (ItemsControl)sender;
+            var container = ItemsControl.ContainerFromElement(list, (DependencyObject)e.OriginalSource) as FrameworkElement;
+            if (e.LeftButton == MouseButtonState.Pressed && container != null && !(e.OriginalSource is TextBox))
+            {
+                DragDrop.DoDragDrop(list, new DataObject(typeof(DragDropParameters), list.ItemContainerGenerator.ItemFromContainer(container)), DragDropEffects.Move);
+            }
+        }
+
+        static void List_Drop(object sender, DragEventArgs e)
+        {
+            var list = (ItemsControl)sender;
+            object data = e.Data.GetData(typeof(DragDropParameters));
+            var target = ItemsControl.ContainerFromElement(list, (DependencyObject)e.OriginalSource);
+            int newIndex = target == null ? list.Items.Count - 1 : list.ItemContainerGenerator.IndexFromContainer(target);
+            var parameters = new DragDropParameters { Data = data, NewIndex = newIndex };
+            ICommand command = GetDropCommand(list);
+            if (data != null && command.CanExecute(parameters))
+            {
+                command.Execute(parameters);
+            }
+        }
+    }
+}
