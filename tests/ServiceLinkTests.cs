@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Brilerel.SocektServer.Services;
+using Brilerel.WirelessNetworkManagement.Models;
+using Brilerel.WirelessNetworkManagement.Services;
+using Brilerel.WirelessNetworkManagement.Views;
+using Xunit;
+
+[Collection("service")]
+public class ServiceLinkTests
+{
+    readonly ServiceFixture _service;
+    readonly WNMProxy _proxy;
+
+    public ServiceLinkTests(ServiceFixture service)
+    {
+        _service = service;
+        _proxy = service.Proxy;
+        if (!_proxy.IsCardIn)
+        {
+            _service.Device("CARD_PLUG_IN");
+            ServiceFixture.Until(() => _proxy.IsCardIn && _proxy.HotSpotNetworkList.Count == 3);
+        }
+    }
+
+    DCCredential Add(string name, string realm)
+    {
+        _proxy.AddCredential(new DCCredential { CredentialName = name, RealName = realm, CredentialEapMethod = CREapMethod.EAPTTLS, Username = "u", Password = "p" });
+        DCCredential added = null;
+        ServiceFixture.Until(() => (added = _proxy.NetworkCredentials.ToArray().FirstOrDefault(c => c.CredentialName == name)) != null);
+        return added;
+    }
+
+    HotSpot20Network Network(string name)
+    {
+        HotSpot20Network network = null;
+        ServiceFixture.Until(() => (network = _proxy.HotSpotNetworkList.ToArray().FirstOrDefault(n => n.NetWorkName == name)) != null);
+        return network;
+    }
+
+    [Fact]
+    public void TheProxyLinksAndHoldsTheServiceNetworks()
+    {
+        Assert.True(_proxy.IsAvailable);
+        Assert.Equal(new[] { "Airport Passpoint", "Cafe Hotspot", "Office Guest" }, _proxy.HotSpotNetworkList.Select(n => n.NetWorkName));
+        Assert.Equal("roaming.example", Network("Airport Passpoint").SupportRealmList[1].RealmName);
+    }
+
+    [Fact]
+    public void CredentialsAreAddedEditedReorderedAndDeleted()
+    {
+        _proxy.AddCredentialEvent.Reset();
+        DCCredential first = Add("list-a", "a.example");
+        Assert.True(_proxy.AddCredentialEvent.WaitOne(0));
+        DCCredential second = Add("list-b", "b.example");
+        Assert.True(second.Id > first.Id);
+
+        var edited = new DCCredential(second) { Username = "changed" };
+        _proxy.EditCredential(edited);
+        ServiceFixture.Until(() => _proxy.NetworkCredentials.ToArray().Any(c => c.Id == second.Id && c.Username == "changed"));
+
+        _proxy.SetCredentialPosition(second.Id, second.CredentialName, 0);
+        ServiceFixture.Until(() => _proxy.NetworkCredentials.Count > 0 && _proxy.NetworkCredentials[0].Id == second.Id);
+
+        _proxy.DeleteCredential(first);
+        _proxy.DeleteCredential(second);
+        ServiceFixture.Until(() => !_proxy.NetworkCredentials.ToArray().Any(c => c.Id == first.Id || c.Id == second.Id));
+    }
+
+    [Fact]
+    public void ConnectSucceedsOnlyWithAMatchingCredential()
+    {
+        int results = 0;
+        EventHandler counted = (s, e) => results++;
+        _proxy.IsConnectDisconnectChanged += counted;
+        try
+        {
+            DCCredential airport = Add("connect-airport", "airport.example");
+            int before = results;
+            _proxy.ConnectNetwork(Network("Airport Passpoint"));
+            ServiceFixture.Until(() => results > before);
+            Assert.True(_proxy.ConnectResult);
+            ServiceFixture.Until(() => _proxy.HotSpotNetworkList.Count == 3 && _proxy.IsConneced);
+
+            _proxy.ConnectAddedDcn = Add("connect-guest", "guest.example");
+            before = results;
+            _proxy.ConnectNetwork(Network("Office Guest"));
+            ServiceFixture.Until(() => results > before);
+            Assert.False(_proxy.ConnectResult);
+            ServiceFixture.Until(() => !_proxy.NetworkCredentials.ToArray().Any(c => c.CredentialName == "connect-guest"));
+            Assert.Null(_proxy.ConnectAddedDcn);
+
+            _proxy.DisconnectNetwork(Network("Airport Passpoint"));
+            ServiceFixture.Until(() => _proxy.ConnectResult);
+            ServiceFixture.Until(() => _proxy.HotSpotNetworkList.Count == 3 && !_proxy.IsConneced);
+            _proxy.DeleteCredential(airport);
+        }
+        finally
+        {
+            _proxy.IsConnectDisconnectChanged -= counted;
+        }
+    }
+
+    void SetAutoConnect(bool value)
+    {
+        _proxy.SetHotSpotAutoConnect(value);
+        ServiceFixture.Until(() => _proxy.IsHotSpotAutoConnectEnabled);
+    }
+
+    [Fact]
+    public void TheAutoConnectSwitchWaitsForTheServiceAndIsKept()
+    {
+        SetAutoConnect(false);
+        var switchModel = new WNMSwitchViewModel();
+        var menu = new TrayWNMMenuItemModel();
+        switchModel.OnNavigatedTo(null);
+        menu.OnNavigatedTo(null);
+        var raised = new List<string>();
+        switchModel.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+        int menuChanges = 0;
+        menu.SetAutoConnectCommand.CanExecuteChanged += (s, e) => menuChanges++;
+        var states = new List<string>();
+        EventHandler recorded = (s, e) => { lock (states) states.Add(_proxy.IsHotSpotAutoConnect + "/" + _proxy.IsHotSpotAutoConnectEnabled); };
+        _proxy.IsHotSpotAutoConnectChanged += recorded;
+        Assert.True(switchModel.IsHotSpotAvailable);
+        Assert.True(menu.SetAutoConnectCommand.CanExecute(null));
+        Assert.False(menu.UnSetAutoConnectCommand.CanExecute(null));
+
+        switchModel.IsHotSpotAutoConnect = true;
+        Assert.True(_proxy.IsHotSpotAutoConnect);
+        ServiceFixture.Until(() => switchModel.IsHotSpotAutoConnectEnabled);
+        _proxy.IsHotSpotAutoConnectChanged -= recorded;
+        lock (states) Assert.Equal(new[] { "True/False", "True/True" }, states);
+        Assert.Contains("IsHotSpotAutoConnect", raised);
+        Assert.True(menuChanges >= 2);
+        Assert.Equal("True", RegGetSetHelper.GetValue(ServiceFixture.RegistryKey, "IsHotSpotAutoConnect", null).ToString());
+        Assert.True(new HotSpotData().IsHotSpotAutoConnect);
+        Assert.False(menu.SetAutoConnectCommand.CanExecute(null));
+        Assert.True(menu.UnSetAutoConnectCommand.CanExecute(null));
+
+        menu.UnSetAutoConnectCommand.Execute(null);
+        ServiceFixture.Until(() => _proxy.IsHotSpotAutoConnectEnabled);
+        Assert.False(switchModel.IsHotSpotAutoConnect);
+        Assert.True(menu.SetAutoConnectCommand.CanExecute(null));
+        switchModel.OnNavigatedFrom(null);
+        menu.OnNavigatedFrom(null);
+    }
+
+    [Fact]
+    public void TheTrayIndicatorFollowsTheService()
+    {
+        SetAutoConnect(false);
+        var indication = new TrayWNMStatusIndicationModel();
+        var raised = new List<string>();
+        indication.PropertyChanged += (s, e) => { lock (raised) raised.Add(e.PropertyName); };
+        indication.OnNavigatedTo(null);
+        Assert.True(indication.IsAvailble);
+        Assert.True(indication.IsHotSpotDisabled);
+
+        _service.Device("GET_RADIO false");
+        ServiceFixture.Until(() => indication.IsRadioOff);
+        Assert.False(indication.IsHotSpotDisabled);
+        lock (raised) Assert.Contains("IsRadioOff", raised);
+        _service.Device("GET_RADIO true");
+        ServiceFixture.Until(() => !indication.IsRadioOff);
+
+        DCCredential airport = Add("indicator-airport", "airport.example");
+        _proxy.ConnectNetwork(Network("Airport Passpoint"));
+        ServiceFixture.Until(() => indication.IsConnected);
+        _proxy.GetInternetAccess();
+        ServiceFixture.Until(() => indication.CanInternetAccess);
+        lock (raised) Assert.Contains("CanInternetAccess", raised);
+
+        _proxy.DisconnectNetwork(Network("Airport Passpoint"));
+        ServiceFixture.Until(() => !indication.IsConnected);
+        _proxy.GetInternetAccess();
+        ServiceFixture.Until(() => !indication.CanInternetAccess);
+        indication.OnNavigatedFrom(null);
+        _proxy.DeleteCredential(airport);
+    }
+
+    void DetectAndWait()
+    {
+        int radio = 0;
+        EventHandler counted = (s, e) => radio++;
+        _proxy.IsRadioChanged += counted;
+        _service.Device("DETECTED_HOTSPOT");
+        _service.Device("GET_RADIO true");
+        ServiceFixture.Until(() => radio > 0);
+        _proxy.IsRadioChanged -= counted;
+    }
+
+    [Fact]
+    public void ADetectedHotspotShowsABalloonOnlyWithAutoConnectOn()
+    {
+        lock (_service.Balloons) _service.Balloons.Clear();
+        SetAutoConnect(false);
+        DetectAndWait();
+        lock (_service.Balloons) Assert.Empty(_service.Balloons);
+
+        SetAutoConnect(true);
+        DetectAndWait();
+        lock (_service.Balloons) Assert.Equal(new[] { "Hotspot detected|A Hotspot 2.0 network is in range." }, _service.Balloons);
+    }
+
+    [Fact]
+    public void PullingTheCardOutEmptiesTheListsAndPuttingItInReloadsThem()
+    {
+        DCCredential kept = Add("card-kept", "card.example");
+        _service.Device("CARD_PLUG_OUT");
+        ServiceFixture.Until(() => !_proxy.IsCardIn);
+        Assert.Empty(_proxy.HotSpotNetworkList);
+        Assert.Empty(_proxy.NetworkCredentials);
+        Assert.False(_proxy.CanInternetAccess);
+
+        _service.Device("CARD_PLUG_IN");
+        ServiceFixture.Until(() => _proxy.HotSpotNetworkList.Count == 3 && _proxy.NetworkCredentials.ToArray().Any(c => c.Id == kept.Id));
+        _proxy.DeleteCredential(kept);
+    }
+}
