@@ -129,7 +129,7 @@ public class ServiceLinkTests
 
         switchModel.IsHotSpotAutoConnect = true;
         Assert.True(_proxy.IsHotSpotAutoConnect);
-        ServiceFixture.Until(() => switchModel.IsHotSpotAutoConnectEnabled);
+        ServiceFixture.Until(() => { lock (states) return states.Count == 2; });
         _proxy.IsHotSpotAutoConnectChanged -= recorded;
         lock (states) Assert.Equal(new[] { "True/False", "True/True" }, states);
         Assert.Contains("IsHotSpotAutoConnect", raised);

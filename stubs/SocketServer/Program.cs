@@ -30,7 +30,8 @@ static class Program
 
     static void Main(string[] args)
     {
-        string dataFolder = args.Length > 2 ? args[2] : AppDomain.CurrentDomain.BaseDirectory;
+        // The folder of this program, also when it was started by a path in Windows' form.
+        string dataFolder = args.Length > 2 ? args[2] : Path.GetDirectoryName(typeof(Program).Assembly.Location.Replace('\\', '/'));
         _credentialFile = Path.Combine(dataFolder, "credentials.xml");
         _networks = Load<HotSpot20Network>(Path.Combine(dataFolder, "networks.xml"));
         _credentials = Load<DCCredential>(_credentialFile);
