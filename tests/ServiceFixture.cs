@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -20,6 +21,7 @@ public class ServiceFixture : IDisposable, ITrayDataService
 {
     public const string RegistryKey = "HKEY_CURRENT_USER\\Software\\Atheros\\Brilerel";
     public readonly Process Service;
+    public readonly int Port;
     public readonly WNMProxy Proxy;
     public readonly List<string> Balloons = new List<string>();
 
@@ -31,23 +33,37 @@ public class ServiceFixture : IDisposable, ITrayDataService
         File.Copy(Path.Combine(spectral, "networks.xml"), Path.Combine(data, "networks.xml"));
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        int port = Port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        RegGetSetHelper.SetValue(RegistryKey, "HotSpotPort", port);
         Service = Process.Start(new ProcessStartInfo(Path.Combine(spectral, "SocketServer.exe"), "0 " + port + " " + data)
         {
             UseShellExecute = false,
             RedirectStandardInput = true
         });
 
-        SynchronizationContext saved = SynchronizationContext.Current;
-        SynchronizationContext.SetSynchronizationContext(null);
-        Proxy = new WNMProxy();
-        SynchronizationContext.SetSynchronizationContext(saved);
+        Proxy = CreateProxy(null, port);
         ServiceKit.Register<IWNMProxy>(Proxy);
         ServiceKit.Register<ITrayDataService>(this);
         Activator.CreateInstance(typeof(WNMProxy).Assembly.GetType("Brilerel.WirelessNetworkManagement.Services.NetworkMgrMonitor"), true);
         Until(() => Proxy.IsAvailable && Proxy.HotSpotNetworkList.Count == 3);
+    }
+
+    /// <summary>
+    /// A proxy made on a thread whose SynchronizationContext is the given one, linked to port.
+    /// </summary>
+    public static WNMProxy CreateProxy(SynchronizationContext context, int port)
+    {
+        RegGetSetHelper.SetValue(RegistryKey, "HotSpotPort", port);
+        SynchronizationContext saved = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(context);
+        try
+        {
+            return new WNMProxy();
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(saved);
+        }
     }
 
     public static void Until(Func<bool> condition)
@@ -74,6 +90,34 @@ public class ServiceFixture : IDisposable, ITrayDataService
     public void Dispose()
     {
         Service.Kill();
+    }
+}
+
+/// <summary>
+/// The host's UI thread, played by the test's thread: what is posted runs only while the test
+/// waits in RunUntil.
+/// </summary>
+public class UiThread : SynchronizationContext
+{
+    readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+
+    public override void Post(SendOrPostCallback d, object state)
+    {
+        _queue.Add(() => d(state));
+    }
+
+    public void RunUntil(Func<bool> condition)
+    {
+        var watch = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Action action;
+            if (_queue.TryTake(out action, 50))
+            {
+                action();
+            }
+            Assert.True(watch.ElapsedMilliseconds < 15000, "timed out");
+        }
     }
 }
 

@@ -78,7 +78,7 @@ namespace Brilerel.WirelessNetworkManagement.Services
                 store.Open(OpenFlags.OpenExistingOnly);
                 // The collection is taken before Close and is still returned after the store is
                 // closed.
-                X509Certificate2Collection collection = store.Certificates;
+                X509Certificate2Collection collection = new X509Certificate2Collection(store.Certificates);
                 store.Close();
 
                 return collection;

@@ -64,6 +64,8 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
             // Subscribe on entry and unsubscribe on exit so a closed page never reacts to later
             // connection changes.
             _configProxy.IsConnectedChanged += new EventHandler(_configProxy_IsConnectedChanged);
+            _configProxy.IsAvailbleChanged += Proxy_IsAvailbleChanged;
+            _configProxy.IsCardPlugOutOrInChanged += Proxy_IsCardPlugOutOrInChanged;
         }
 
         public bool OnWizardFrom(WizardContext wizardContext)
@@ -73,6 +75,8 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
             // Removing a new delegate works because delegates compare by target and method, not by
             // instance.
             _configProxy.IsConnectedChanged -= new EventHandler(_configProxy_IsConnectedChanged);
+            _configProxy.IsAvailbleChanged -= Proxy_IsAvailbleChanged;
+            _configProxy.IsCardPlugOutOrInChanged -= Proxy_IsCardPlugOutOrInChanged;
             return true;
         }
 
