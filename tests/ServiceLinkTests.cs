@@ -158,10 +158,12 @@ public class ServiceLinkTests
         Assert.True(indication.IsAvailble);
         Assert.True(indication.IsHotSpotDisabled);
 
+        ServiceFixture.Until(() => { lock (raised) return raised.Contains("IsRadioOff"); });
+        lock (raised) raised.Clear();
         _service.Device("GET_RADIO false");
-        ServiceFixture.Until(() => indication.IsRadioOff);
+        ServiceFixture.Until(() => { lock (raised) return raised.Contains("IsRadioOff"); });
+        Assert.True(indication.IsRadioOff);
         Assert.False(indication.IsHotSpotDisabled);
-        lock (raised) Assert.Contains("IsRadioOff", raised);
         _service.Device("GET_RADIO true");
         ServiceFixture.Until(() => !indication.IsRadioOff);
 

@@ -1,13 +1,17 @@
 // Stand-in for the maker's MVVM toolkit (Atheros.Toolkit): change notice, commands, the service
 // registry, localized strings, the port check and the helpers the module calls.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Resources;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interop;
@@ -40,7 +44,50 @@ namespace Atheros.Toolkit
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        EventHandler _canExecuteChanged;
+
+        /// <summary>
+        /// Also raised when WPF asks commands to check again (after input or a change of focus),
+        /// so bound controls follow what the can-execute method reads.
+        /// </summary>
+        public event EventHandler CanExecuteChanged
+        {
+            add
+            {
+                _canExecuteChanged += value;
+                Requery(value, true);
+            }
+            remove
+            {
+                _canExecuteChanged -= value;
+                Requery(value, false);
+            }
+        }
+
+        static void Requery(EventHandler handler, bool add)
+        {
+            try
+            {
+                RequeryOnScreen(handler, add);
+            }
+            catch (Exception ex) when (ex is FileNotFoundException || ex is TypeLoadException)
+            {
+                // No WPF where the module runs without a screen: RaiseCanExecuteChanged alone raises it.
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void RequeryOnScreen(EventHandler handler, bool add)
+        {
+            if (add)
+            {
+                CommandManager.RequerySuggested += handler;
+            }
+            else
+            {
+                CommandManager.RequerySuggested -= handler;
+            }
+        }
 
         public bool CanExecute(object parameter)
         {
@@ -54,7 +101,7 @@ namespace Atheros.Toolkit
 
         public void RaiseCanExecuteChanged()
         {
-            EventHandler handler = CanExecuteChanged;
+            EventHandler handler = _canExecuteChanged;
             if (handler != null)
             {
                 handler(this, EventArgs.Empty);
@@ -112,10 +159,17 @@ namespace Atheros.Toolkit
                 if (types.Any(t => t.GetCustomAttributes(typeof(ModuleRegistrationAttribute), false)
                     .Cast<ModuleRegistrationAttribute>().Any(a => a.Name == parts[0])))
                 {
-                    string baseName = assembly.GetManifestResourceNames()
-                        .First(n => n.EndsWith(".Properties.Resources.resources"));
-                    var resources = new System.Resources.ResourceManager(baseName.Substring(0, baseName.Length - ".resources".Length), assembly);
-                    return (T)resources.GetObject(parts[1]);
+                    string name = assembly.GetManifestResourceNames().First(n => n.EndsWith(".Properties.Resources.resources"));
+                    using (var reader = new ResourceReader(assembly.GetManifestResourceStream(name)))
+                    {
+                        foreach (DictionaryEntry entry in reader)
+                        {
+                            if ((string)entry.Key == parts[1])
+                            {
+                                return (T)entry.Value;
+                            }
+                        }
+                    }
                 }
             }
             return default(T);
