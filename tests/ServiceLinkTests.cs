@@ -147,50 +147,18 @@ public class ServiceLinkTests
         menu.OnNavigatedFrom(null);
     }
 
-    [Fact]
-    public void TheTrayIndicatorFollowsTheService()
-    {
-        SetAutoConnect(false);
-        var indication = new TrayWNMStatusIndicationModel();
-        var raised = new List<string>();
-        indication.PropertyChanged += (s, e) => { lock (raised) raised.Add(e.PropertyName); };
-        indication.OnNavigatedTo(null);
-        Assert.True(indication.IsAvailble);
-        Assert.True(indication.IsHotSpotDisabled);
-
-        ServiceFixture.Until(() => { lock (raised) return raised.Contains("IsRadioOff"); });
-        lock (raised) raised.Clear();
-        _service.Device("GET_RADIO false");
-        ServiceFixture.Until(() => { lock (raised) return raised.Contains("IsRadioOff"); });
-        Assert.True(indication.IsRadioOff);
-        Assert.False(indication.IsHotSpotDisabled);
-        _service.Device("GET_RADIO true");
-        ServiceFixture.Until(() => !indication.IsRadioOff);
-
-        DCCredential airport = Add("indicator-airport", "airport.example");
-        _proxy.ConnectNetwork(Network("Airport Passpoint"));
-        ServiceFixture.Until(() => indication.IsConnected);
-        _proxy.GetInternetAccess();
-        ServiceFixture.Until(() => indication.CanInternetAccess);
-        lock (raised) Assert.Contains("CanInternetAccess", raised);
-
-        _proxy.DisconnectNetwork(Network("Airport Passpoint"));
-        ServiceFixture.Until(() => !indication.IsConnected);
-        _proxy.GetInternetAccess();
-        ServiceFixture.Until(() => !indication.CanInternetAccess);
-        indication.OnNavigatedFrom(null);
-        _proxy.DeleteCredential(airport);
-    }
-
+    /// <summary>
+    /// Reports a detected hotspot, then a supplicant state, and waits for the state: the proxy has
+    /// handled the detection by then.
+    /// </summary>
     void DetectAndWait()
     {
-        int radio = 0;
-        EventHandler counted = (s, e) => radio++;
-        _proxy.IsRadioChanged += counted;
+        HotSpotSupplicantState next = _proxy.HotSpotState.CurrentState == HotSpotSupplicantState.SupplicantState_Scanning
+            ? HotSpotSupplicantState.SupplicantState_Associated
+            : HotSpotSupplicantState.SupplicantState_Scanning;
         _service.Device("DETECTED_HOTSPOT");
-        _service.Device("GET_RADIO true");
-        ServiceFixture.Until(() => radio > 0);
-        _proxy.IsRadioChanged -= counted;
+        _service.Device("SUPPLICANT_STATE_CHANGE " + next);
+        ServiceFixture.Until(() => _proxy.HotSpotState.CurrentState == next);
     }
 
     [Fact]
@@ -209,15 +177,62 @@ public class ServiceLinkTests
     [Fact]
     public void PullingTheCardOutEmptiesTheListsAndPuttingItInReloadsThem()
     {
-        DCCredential kept = Add("card-kept", "card.example");
+        DCCredential kept = Add("card-kept", "airport.example");
+        _proxy.ConnectNetwork(Network("Airport Passpoint"));
+        ServiceFixture.Until(() => _proxy.HotSpotNetworkList.Count == 3 && _proxy.IsConneced);
+        _proxy.GetInternetAccess();
+        ServiceFixture.Until(() => _proxy.CanInternetAccess);
+
         _service.Device("CARD_PLUG_OUT");
-        ServiceFixture.Until(() => !_proxy.IsCardIn);
-        Assert.Empty(_proxy.HotSpotNetworkList);
-        Assert.Empty(_proxy.NetworkCredentials);
-        Assert.False(_proxy.CanInternetAccess);
+        ServiceFixture.Until(() => !_proxy.IsCardIn && _proxy.HotSpotNetworkList.Count == 0 && _proxy.NetworkCredentials.Count == 0 && !_proxy.CanInternetAccess);
 
         _service.Device("CARD_PLUG_IN");
         ServiceFixture.Until(() => _proxy.HotSpotNetworkList.Count == 3 && _proxy.NetworkCredentials.ToArray().Any(c => c.Id == kept.Id));
+        _proxy.DisconnectNetwork(null);
+        ServiceFixture.Until(() => _proxy.HotSpotNetworkList.Count == 3 && !_proxy.IsConneced);
         _proxy.DeleteCredential(kept);
+    }
+}
+
+public class TrayIndicatorTests : UiThreadTests
+{
+    public TrayIndicatorTests(ServiceFixture service)
+        : base(service)
+    {
+    }
+
+    [Fact]
+    public void TheTrayIndicatorFollowsTheService()
+    {
+        _proxy.SetHotSpotAutoConnect(false);
+        _ui.RunUntil(() => _proxy.IsHotSpotAutoConnectEnabled);
+        var indication = new TrayWNMStatusIndicationModel();
+        var raised = new List<string>();
+        indication.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+        indication.OnNavigatedTo(null);
+        _ui.RunUntil(() => raised.Contains("IsRadioOff"));
+        Assert.True(indication.IsAvailble);
+        Assert.True(indication.IsHotSpotDisabled);
+
+        raised.Clear();
+        _service.Device("GET_RADIO false");
+        _ui.RunUntil(() => raised.Contains("IsRadioOff"));
+        Assert.True(indication.IsRadioOff);
+        Assert.False(indication.IsHotSpotDisabled);
+        _service.Device("GET_RADIO true");
+        _ui.RunUntil(() => !indication.IsRadioOff);
+
+        Add("indicator-airport", "airport.example");
+        _proxy.ConnectNetwork(Network("Airport Passpoint"));
+        _ui.RunUntil(() => indication.IsConnected);
+        _proxy.GetInternetAccess();
+        _ui.RunUntil(() => indication.CanInternetAccess);
+        Assert.Contains("CanInternetAccess", raised);
+
+        Disconnect();
+        _proxy.GetInternetAccess();
+        _ui.RunUntil(() => !indication.CanInternetAccess);
+        indication.OnNavigatedFrom(null);
+        Delete("indicator-airport");
     }
 }

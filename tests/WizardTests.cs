@@ -13,24 +13,27 @@ using Brilerel.WirelessNetworkManagement.Wizards;
 using Xunit;
 
 /// <summary>
-/// The wizard pages as the host runs them: made on its UI thread, with a proxy whose events come
-/// on that thread, and a wizard service that records where each page sends the user.
+/// View models as the host runs them: made on its UI thread, with a proxy whose events come on
+/// that thread, and wizard services that record where each page sends the user.
 /// </summary>
 [Collection("service")]
-public class WizardTests : IDisposable
+public abstract class UiThreadTests : IDisposable
 {
-    readonly ServiceFixture _service;
-    readonly UiThread _ui = new UiThread();
-    readonly WNMProxy _proxy;
-    readonly RecordingWizardService _wizard = new RecordingWizardService();
+    protected readonly ServiceFixture _service;
+    protected readonly UiThread _ui = new UiThread();
+    protected readonly WNMProxy _proxy;
+    protected readonly RecordingWizardService _wizard = new RecordingWizardService();
     readonly SynchronizationContext _saved = SynchronizationContext.Current;
 
-    public WizardTests(ServiceFixture service)
+    protected UiThreadTests(ServiceFixture service)
     {
         _service = service;
         _proxy = ServiceFixture.CreateProxy(_ui, service.Port);
         SynchronizationContext.SetSynchronizationContext(_ui);
-        _ui.RunUntil(() => _proxy.IsAvailable && _proxy.HotSpotNetworkList.Count == 3);
+        // The radio state is the last answer of those the proxy asks for when it links.
+        bool radio = false;
+        _proxy.IsRadioChanged += (s, e) => radio = true;
+        _ui.RunUntil(() => radio && _proxy.HotSpotNetworkList.Count == 3);
         ServiceKit.Register<IWNMProxy>(_proxy);
     }
 
@@ -40,15 +43,52 @@ public class WizardTests : IDisposable
         SynchronizationContext.SetSynchronizationContext(_saved);
     }
 
-    DCCredential Stored(string name)
+    /// <summary>
+    /// Puts a recording service where NetworkProfileCreationWizardService keeps the named one, as
+    /// its windows are WPF.
+    /// </summary>
+    protected static RecordingWizardService ReplaceWizardService(string property)
+    {
+        var recording = new RecordingWizardService();
+        typeof(NetworkProfileCreationWizardService).GetProperty(property, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, recording);
+        return recording;
+    }
+
+    protected DCCredential Stored(string name)
     {
         return _proxy.NetworkCredentials.FirstOrDefault(c => c.CredentialName == name);
     }
 
-    void Delete(string name)
+    protected DCCredential Add(string name, string realm)
+    {
+        _proxy.AddCredential(new DCCredential { CredentialName = name, RealName = realm, CredentialEapMethod = CREapMethod.EAPTTLS, Username = "u", Password = "p" });
+        _ui.RunUntil(() => Stored(name) != null);
+        return Stored(name);
+    }
+
+    protected void Delete(string name)
     {
         _proxy.DeleteCredential(Stored(name));
         _ui.RunUntil(() => Stored(name) == null);
+    }
+
+    protected HotSpot20Network Network(string name)
+    {
+        return _proxy.HotSpotNetworkList.First(n => n.NetWorkName == name);
+    }
+
+    protected void Disconnect()
+    {
+        _proxy.DisconnectNetwork(null);
+        _ui.RunUntil(() => _proxy.HotSpotNetworkList.Count == 3 && !_proxy.IsConneced);
+    }
+}
+
+public class WizardTests : UiThreadTests
+{
+    public WizardTests(ServiceFixture service)
+        : base(service)
+    {
     }
 
     static void FillTtls(CreateNetworkCredentialViewModel page)
@@ -105,10 +145,8 @@ public class WizardTests : IDisposable
     [Fact]
     public void CreateCredentialForANetworkAddsItConnectsAndRecordsIt()
     {
-        var connectWizard = new RecordingWizardService();
-        typeof(NetworkProfileCreationWizardService).GetProperty("ConnectHotSpotWizardService", BindingFlags.NonPublic | BindingFlags.Static)
-            .SetValue(null, connectWizard);
-        HotSpot20Network airport = _proxy.HotSpotNetworkList.First(n => n.NetWorkName == "Airport Passpoint");
+        RecordingWizardService connectWizard = ReplaceWizardService("ConnectHotSpotWizardService");
+        HotSpot20Network airport = Network("Airport Passpoint");
         var page = new CreateNetworkCredentialViewModel(_wizard);
         page.OnWizardTo(new WizardContext(airport));
         Assert.Equal("Airport Passpoint", page.CredentialName);
@@ -123,8 +161,7 @@ public class WizardTests : IDisposable
         Assert.True(_proxy.ConnectResult);
         Assert.Null(_proxy.ConnectAddedDcn);
 
-        _proxy.DisconnectNetwork(airport);
-        _ui.RunUntil(() => _proxy.HotSpotNetworkList.Count == 3 && !_proxy.IsConneced);
+        Disconnect();
         Delete("Airport Passpoint");
     }
 
@@ -132,7 +169,7 @@ public class WizardTests : IDisposable
     public void AutoCreateFollowsTheChosenRealm()
     {
         var page = new AutoCreateNetworkCredentialViewModel(_wizard);
-        page.OnWizardTo(new WizardContext(new HotSpot20Network(_proxy.HotSpotNetworkList.First(n => n.NetWorkName == "Airport Passpoint"))));
+        page.OnWizardTo(new WizardContext(new HotSpot20Network(Network("Airport Passpoint"))));
         Assert.Equal(new[] { "airport.example", "roaming.example" }, page.SupportRealmList.Select(r => r.RealmName));
 
         page.SelectRealmItem = page.SupportRealmList[0];
@@ -151,7 +188,7 @@ public class WizardTests : IDisposable
         Assert.Equal("typed", page.CredentialName);
 
         var cafe = new AutoCreateNetworkCredentialViewModel(_wizard);
-        cafe.OnWizardTo(new WizardContext(new HotSpot20Network(_proxy.HotSpotNetworkList.First(n => n.NetWorkName == "Cafe Hotspot"))));
+        cafe.OnWizardTo(new WizardContext(new HotSpot20Network(Network("Cafe Hotspot"))));
         cafe.SelectRealmItem = cafe.SupportRealmList.Single();
         Assert.Equal(new[] { CREapMethod.EAPTTLS, CREapMethod.EAPTLS }, cafe.SupportedCREapMethods);
     }
@@ -159,15 +196,13 @@ public class WizardTests : IDisposable
     [Fact]
     public void EditingChangesACopyUntilOk()
     {
-        _proxy.AddCredential(new DCCredential { CredentialName = "wizard-edit", RealName = "edit.example", CredentialEapMethod = CREapMethod.EAPTTLS, Username = "old", Password = "p" });
-        _ui.RunUntil(() => Stored("wizard-edit") != null);
-        DCCredential original = Stored("wizard-edit");
+        DCCredential original = Add("wizard-edit", "edit.example");
 
         var left = new EditNetworkCredentialViewModel(_wizard);
         left.OnWizardTo(new WizardContext(original));
         left.UserName = "abandoned";
         Assert.True(left.OnWizardFrom(new WizardContext(null)));
-        Assert.Equal("old", original.Username);
+        Assert.Equal("u", original.Username);
 
         var page = new EditNetworkCredentialViewModel(_wizard);
         page.OnWizardTo(new WizardContext(original));
@@ -178,7 +213,7 @@ public class WizardTests : IDisposable
         Assert.True(page.OkayCommand.CanExecute(null));
         page.OkayCommand.Execute(null);
         Assert.Null(_wizard.Visits.Single().Key);
-        Assert.Equal("old", original.Username);
+        Assert.Equal("u", original.Username);
         _ui.RunUntil(() => Stored("wizard-edit") != null && Stored("wizard-edit").Username == "new");
         Delete("wizard-edit");
     }
@@ -189,17 +224,15 @@ public class WizardTests : IDisposable
         var page = new ConnectFailNetworkCredentialViewModel(_wizard);
         page.OnWizardTo(new WizardContext("Airport Passpoint"));
         Assert.True(_proxy.IsConnecting);
-        _proxy.AddCredential(new DCCredential { CredentialName = "wizard-fail", RealName = "airport.example", CredentialEapMethod = CREapMethod.EAPTTLS, Username = "u", Password = "p" });
-        _ui.RunUntil(() => Stored("wizard-fail") != null);
+        Add("wizard-fail", "airport.example");
         Assert.Empty(_wizard.Visits);
-        _proxy.ConnectNetwork(_proxy.HotSpotNetworkList.First(n => n.NetWorkName == "Airport Passpoint"));
+        _proxy.ConnectNetwork(Network("Airport Passpoint"));
         _ui.RunUntil(() => _wizard.Visits.Count == 1);
         Assert.Null(_wizard.Visits[0].Key);
         page.OnWizardFrom(new WizardContext(null));
         Assert.False(_proxy.IsConnecting);
 
-        _proxy.DisconnectNetwork(null);
-        _ui.RunUntil(() => _proxy.HotSpotNetworkList.Count == 3 && !_proxy.IsConneced);
+        Disconnect();
         page = new ConnectFailNetworkCredentialViewModel(_wizard);
         page.OnWizardTo(new WizardContext("Airport Passpoint"));
         _service.Device("CARD_PLUG_OUT");

@@ -20,6 +20,10 @@ static class Program
 {
     static readonly object SyncRoot = new object();
     static readonly List<StreamWriter> Clients = new List<StreamWriter>();
+    /// <summary>
+    /// The proxy whose command is being handled: it alone gets the answer. Device events go to all.
+    /// </summary>
+    static StreamWriter _requester;
     static string _credentialFile;
     static ObservableCollection<DCCredential> _credentials;
     static ObservableCollection<HotSpot20Network> _networks;
@@ -76,7 +80,9 @@ static class Program
             {
                 lock (SyncRoot)
                 {
+                    _requester = writer;
                     Handle(line);
+                    _requester = null;
                 }
             }
         }
@@ -225,7 +231,7 @@ static class Program
     static void Send(string name, object parameter)
     {
         string line = MarkupMessage.Format(name, parameter);
-        foreach (StreamWriter client in Clients.ToArray())
+        foreach (StreamWriter client in _requester != null ? new[] { _requester } : Clients.ToArray())
         {
             try
             {
