@@ -15,6 +15,8 @@ namespace Atheros.Toolkit.Behaviors
 
     public static class DragDropBehavior
     {
+        const string DraggedItemFormat = "Atheros.Toolkit.Behaviors.DraggedItem";
+
         public static readonly DependencyProperty DropCommandProperty = DependencyProperty.RegisterAttached(
             "DropCommand", typeof(ICommand), typeof(DragDropBehavior), new PropertyMetadata(null, OnDropCommandChanged));
 
@@ -46,14 +48,14 @@ namespace Atheros.Toolkit.Behaviors
             var container = ItemsControl.ContainerFromElement(list, (DependencyObject)e.OriginalSource) as FrameworkElement;
             if (e.LeftButton == MouseButtonState.Pressed && container != null && !(e.OriginalSource is TextBox))
             {
-                DragDrop.DoDragDrop(list, new DataObject(typeof(DragDropParameters), list.ItemContainerGenerator.ItemFromContainer(container)), DragDropEffects.Move);
+                DragDrop.DoDragDrop(list, new DataObject(DraggedItemFormat, list.ItemContainerGenerator.ItemFromContainer(container)), DragDropEffects.Move);
             }
         }
 
         static void List_Drop(object sender, DragEventArgs e)
         {
             var list = (ItemsControl)sender;
-            object data = e.Data.GetData(typeof(DragDropParameters));
+            object data = e.Data.GetData(DraggedItemFormat);
             var target = ItemsControl.ContainerFromElement(list, (DependencyObject)e.OriginalSource);
             int newIndex = target == null ? list.Items.Count - 1 : list.ItemContainerGenerator.IndexFromContainer(target);
             var parameters = new DragDropParameters { Data = data, NewIndex = newIndex };
