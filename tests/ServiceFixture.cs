@@ -22,13 +22,14 @@ public class ServiceFixture : IDisposable, ITrayDataService
     public const string RegistryKey = "HKEY_CURRENT_USER\\Software\\Atheros\\Brilerel";
     public readonly Process Service;
     public readonly int Port;
+    public readonly string DataFolder;
     public readonly WNMProxy Proxy;
     public readonly List<string> Balloons = new List<string>();
 
     public ServiceFixture()
     {
         string spectral = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "spectral");
-        string data = Path.Combine(Path.GetTempPath(), "wnm-" + Guid.NewGuid().ToString("N"));
+        string data = DataFolder = Path.Combine(Path.GetTempPath(), "wnm-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data);
         File.Copy(Path.Combine(spectral, "networks.xml"), Path.Combine(data, "networks.xml"));
         var listener = new TcpListener(IPAddress.Loopback, 0);

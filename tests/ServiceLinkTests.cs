@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Brilerel.SocektServer.Services;
 using Brilerel.WirelessNetworkManagement.Models;
@@ -69,6 +70,33 @@ public class ServiceLinkTests
     }
 
     [Fact]
+    public void FetchingRealmsTellsTheWaitingPageOnceEveryNetworkHasThem()
+    {
+        int fetched = 0;
+        EventHandler counted = (s, e) => fetched++;
+        _proxy.HasFetchedRealmChanged += counted;
+        _proxy.WaitedForFetchRealm = true;
+        _proxy.UpdateNetworkRealm();
+        ServiceFixture.Until(() => fetched == 1);
+        _proxy.HasFetchedRealmChanged -= counted;
+        Assert.False(_proxy.WaitedForFetchRealm);
+        Assert.All(_proxy.HotSpotNetworkList.ToArray(), n => Assert.True(n.RealmFetched));
+        Assert.Equal("guest.example", Network("Office Guest").SupportRealmList.Single().RealmName);
+    }
+
+    [Fact]
+    public void TheServiceReloadsCredentialsFromItsFile()
+    {
+        DCCredential saved = Add("file-saved", "file.example");
+        string file = Path.Combine(_service.DataFolder, "credentials.xml");
+        File.WriteAllText(file, File.ReadAllText(file).Replace("file-saved", "file-changed"));
+        _proxy.ReadCredentialFromFile();
+        _proxy.GetAllCredential();
+        ServiceFixture.Until(() => _proxy.NetworkCredentials.ToArray().Any(c => c.Id == saved.Id && c.CredentialName == "file-changed"));
+        _proxy.DeleteCredential(saved);
+    }
+
+    [Fact]
     public void ConnectSucceedsOnlyWithAMatchingCredential()
     {
         int results = 0;
@@ -83,7 +111,7 @@ public class ServiceLinkTests
             Assert.True(_proxy.ConnectResult);
             ServiceFixture.Until(() => _proxy.HotSpotNetworkList.Count == 3 && _proxy.IsConneced);
 
-            _proxy.ConnectAddedDcn = Add("connect-guest", "guest.example");
+            _proxy.ConnectAddedDcn = Add("connect-guest", "elsewhere.example");
             before = results;
             _proxy.ConnectNetwork(Network("Office Guest"));
             ServiceFixture.Until(() => results > before);

@@ -154,10 +154,10 @@ static class Program
                 {
                     network.RealmFetched = true;
                 }
-                Send("GET_ALL_NETWORK_LIST", _networks);
+                Send("GET_ALL_NETWORK_LIST", NetworksInRange());
                 break;
             case "GET_ALL_NETWORK_LIST":
-                Send(name, _networks);
+                Send(name, NetworksInRange());
                 break;
             case "CONNECT_NETWORK":
                 Connect(Parameter<HotSpot20Network>(line).NetWorkName);
@@ -183,6 +183,14 @@ static class Program
                 Send(name, _autoConnect);
                 break;
         }
+    }
+
+    /// <summary>
+    /// The networks as the adapter knows them: realms only once they have been fetched.
+    /// </summary>
+    static ObservableCollection<HotSpot20Network> NetworksInRange()
+    {
+        return new ObservableCollection<HotSpot20Network>(_networks.Select(n => n.RealmFetched ? n : new HotSpot20Network(n) { SupportRealmList = null }));
     }
 
     static int IndexOfCredential(int id)
