@@ -64,6 +64,9 @@ public class CreateNetworkProfileTests
         Assert.Equal("CreateNetworkProfileResultView", wizard.Visits.Single().Key);
         Assert.Equal("Home", result.ProfileName);
         Assert.Null(result.Error);
+        var resultPage = new CreateNetworkProfileResultViewModel();
+        resultPage.OnWizardTo(new WizardContext(result));
+        Assert.True(resultPage.EditProfileCommand.CanExecute(null));
     }
 
     [Fact]
@@ -91,5 +94,8 @@ public class CreateNetworkProfileTests
         var result = (NetworkProfileCreationResult)wizard.Visits.Single().Value;
         Assert.Null(result.ProfileName);
         Assert.NotNull(result.Error);
+        var resultPage = new CreateNetworkProfileResultViewModel();
+        resultPage.OnWizardTo(new WizardContext(result));
+        Assert.False(resultPage.EditProfileCommand.CanExecute(null));
     }
 }
