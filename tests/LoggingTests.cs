@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -9,24 +10,16 @@ public class LoggingTests
     [Fact]
     public void EveryCallFromEveryThreadAppendsOneTimestampedLine()
     {
-        string file = Logging.LogFile;
-        Logging.LogFile = Path.GetTempFileName();
-        try
+        string marker = Guid.NewGuid().ToString("N");
+        Parallel.For(0, 200, i =>
         {
-            Parallel.For(0, 200, i =>
-            {
-                Logging.Info("info " + i);
-                Logging.Error("error {0} {1}", i, "x");
-            });
-            string[] lines = File.ReadAllLines(Logging.LogFile);
-            Assert.Equal(400, lines.Length);
-            Assert.Equal(200, lines.Count(l => l.Contains(" ERROR error ") && l.EndsWith(" x")));
-            Assert.All(lines, l => Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3} (INFO|ERROR) ", l));
-        }
-        finally
-        {
-            File.Delete(Logging.LogFile);
-            Logging.LogFile = file;
-        }
+            Logging.Info(marker + " info " + i);
+            Logging.Error("{0} error {1}", marker, i);
+        });
+        string[] lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Brilerel.log"))
+            .Where(l => l.Contains(marker)).ToArray();
+        Assert.Equal(400, lines.Length);
+        Assert.Equal(200, lines.Count(l => l.Contains(" ERROR " + marker + " error ")));
+        Assert.All(lines, l => Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3} (INFO|ERROR) " + marker, l));
     }
 }

@@ -11,7 +11,7 @@ namespace Brilerel.Infrastructure
     {
         static readonly object SyncRoot = new object();
 
-        public static string LogFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Brilerel.log");
+        static readonly string LogFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Brilerel.log");
 
         public static void Info(string message)
         {

@@ -37,7 +37,6 @@ namespace Atheros.DCWlan
     public enum DCConnectionStatus
     {
         Disconnected,
-        Connecting,
         Connected
     }
 
