@@ -53,17 +53,36 @@ public class StartTests
         {
             root = Path.GetDirectoryName(root.TrimEnd('/'));
         }
+        // Auto-connect on, as on a first start; Mono writes its registry file out at a flush.
+        using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Atheros\\Brilerel"))
+        {
+            key.SetValue("IsHotSpotAutoConnect", true);
+            key.Flush();
+        }
         var host = Process.Start(new ProcessStartInfo("bash", Path.Combine(root, "examples", "Host", "start.sh"))
         {
             UseShellExecute = false,
             RedirectStandardInput = true,
             RedirectStandardOutput = true
         });
+        Func<string> readLine = () =>
+        {
+            var read = host.StandardOutput.ReadLineAsync();
+            Assert.True(read.Wait(120000), "the host printed nothing");
+            return read.Result;
+        };
+        // The command lines of the services that a host started, read from /proc; a process that
+        // has ended has none.
+        Func<string[][]> services = () => Directory.GetDirectories("/proc")
+            .Select(d => { try { return File.ReadAllText(Path.Combine(d, "cmdline")).Split('\0'); } catch (IOException) { return new string[0]; } })
+            .Select(a => a.SkipWhile(w => !w.EndsWith("Brilerel\\spectral\\SocketServer.exe")).ToArray())
+            .Where(a => a.Length > 0)
+            .ToArray();
         try
         {
             string output = "";
             string line;
-            while ((line = host.StandardOutput.ReadLine()) != null && line != "Credentials:")
+            while ((line = readLine()) != null && line != "Credentials:")
             {
                 output += line + "\n";
             }
@@ -72,10 +91,7 @@ public class StartTests
 
             // Mono keeps each process's registry in memory, so the stored ports are read from the
             // command line the module gave the service it started.
-            string[] arguments = Directory.GetDirectories("/proc")
-                .Select(d => { try { return File.ReadAllText(Path.Combine(d, "cmdline")).Split('\0'); } catch (IOException) { return new string[0]; } })
-                .Select(a => a.SkipWhile(w => !w.EndsWith("Brilerel\\spectral\\SocketServer.exe")).ToArray())
-                .Single(a => a.Length > 0);
+            string[] arguments = services().Single();
             int spectralPort = int.Parse(arguments[1]);
             int hotSpotPort = int.Parse(arguments[2]);
             Assert.NotEqual(spectralPort, hotSpotPort);
@@ -89,11 +105,22 @@ public class StartTests
                 writer.WriteLine("GET_RADIO");
                 Assert.StartsWith("GET_RADIO <boolean>true</boolean>", new StreamReader(stream).ReadLine());
             }
+
+            // A device event typed at the console reaches the service, and its balloon the host.
+            host.StandardInput.WriteLine("DETECTED_HOTSPOT");
+            while ((line = readLine()) != null && !line.StartsWith("Balloon:"))
+            {
+            }
+            Assert.Equal("Balloon: Hotspot detected - A Hotspot 2.0 network is in range.", line);
         }
         finally
         {
-            host.StandardInput.Close();
+            if (!host.HasExited)
+            {
+                host.Kill();
+            }
             Assert.True(host.WaitForExit(30000));
         }
+        ServiceFixture.Until(() => services().Length == 0);
     }
 }

@@ -1,7 +1,9 @@
 // The host's part and no more: it registers its tray service, starts the module as the host does,
-// prints what the proxy holds once it is linked and each balloon that comes, and ends at Enter or
-// when its input ends.
+// prints what the proxy holds once it is linked and each balloon that comes. It reads none of its
+// input, which the service it started shares and reads as device events; it ends when it is
+// interrupted or killed.
 using System;
+using System.Threading;
 using System.Windows.Forms;
 using Atheros.Toolkit;
 using Atheros.Toolkit.Diagnostics;
@@ -48,6 +50,6 @@ static class Program
             }
         };
         proxy.IsRadioChanged += print;
-        Console.ReadLine();
+        Thread.Sleep(Timeout.Infinite);
     }
 }
