@@ -1,5 +1,7 @@
 // Stand-in for the maker's drag-drop behaviour (Atheros.Toolkit.Behaviors): an item of a list
-// dragged onto another row calls the list's command with the item and the row's index.
+// dragged onto another row calls the list's command with the item and the row's index. A drag
+// starts only past the system's drag distance, so a click stays a click.
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -16,6 +18,11 @@ namespace Atheros.Toolkit.Behaviors
     public static class DragDropBehavior
     {
         const string DraggedItemFormat = "Atheros.Toolkit.Behaviors.DraggedItem";
+
+        /// <summary>
+        /// Where the left button went down, in the list's coordinates.
+        /// </summary>
+        static Point _dragStart;
 
         public static readonly DependencyProperty DropCommandProperty = DependencyProperty.RegisterAttached(
             "DropCommand", typeof(ICommand), typeof(DragDropBehavior), new PropertyMetadata(null, OnDropCommandChanged));
@@ -38,15 +45,23 @@ namespace Atheros.Toolkit.Behaviors
                 return;
             }
             list.AllowDrop = true;
+            list.PreviewMouseLeftButtonDown += List_PreviewMouseLeftButtonDown;
             list.PreviewMouseMove += List_PreviewMouseMove;
             list.Drop += List_Drop;
+        }
+
+        static void List_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            _dragStart = e.GetPosition((IInputElement)sender);
         }
 
         static void List_PreviewMouseMove(object sender, MouseEventArgs e)
         {
             var list = (ItemsControl)sender;
             var container = ItemsControl.ContainerFromElement(list, (DependencyObject)e.OriginalSource) as FrameworkElement;
-            if (e.LeftButton == MouseButtonState.Pressed && container != null && !(e.OriginalSource is TextBox))
+            Vector moved = e.GetPosition(list) - _dragStart;
+            if (e.LeftButton == MouseButtonState.Pressed && container != null && !(e.OriginalSource is TextBox)
+                && (Math.Abs(moved.X) > SystemParameters.MinimumHorizontalDragDistance || Math.Abs(moved.Y) > SystemParameters.MinimumVerticalDragDistance))
             {
                 DragDrop.DoDragDrop(list, new DataObject(DraggedItemFormat, list.ItemContainerGenerator.ItemFromContainer(container)), DragDropEffects.Move);
             }

@@ -105,12 +105,12 @@ namespace Atheros.Toolkit.Wizards
             object viewModel = page.Value.GetConstructor(new[] { typeof(IWizardService) }) != null
                 ? Activator.CreateInstance(page.Value, this)
                 : Activator.CreateInstance(page.Value);
-            view.DataContext = viewModel;
             var aware = viewModel as IWizardAware;
             if (aware != null)
             {
                 aware.OnWizardTo(new WizardContext(state));
             }
+            view.DataContext = viewModel;
             _page = view;
             if (_window == null)
             {

@@ -125,12 +125,12 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
       window.Height = 200;
       SetWindowBottom(window);
       window.Topmost = true;
-      window.Deactivated += window_Deactivated;
       return window;
     }
 
     /// <summary>
-    /// Shows and reactivates the connect window whenever it loses focus.
+    /// Shows and reactivates the window whenever it loses focus; the shown code never hooks this
+    /// handler to an event.
     /// </summary>
     private static void window_Deactivated(object sender, EventArgs e)
     {
