@@ -208,7 +208,6 @@ public class ServiceLinkTests
         DCCredential kept = Add("card-kept", "airport.example");
         _proxy.ConnectNetwork(Network("Airport Passpoint"));
         ServiceFixture.Until(() => _proxy.HotSpotNetworkList.Count == 3 && _proxy.IsConneced);
-        _proxy.GetInternetAccess();
         ServiceFixture.Until(() => _proxy.CanInternetAccess);
 
         _service.Device("CARD_PLUG_OUT");
@@ -253,12 +252,10 @@ public class TrayIndicatorTests : UiThreadTests
         Add("indicator-airport", "airport.example");
         _proxy.ConnectNetwork(Network("Airport Passpoint"));
         _ui.RunUntil(() => indication.IsConnected);
-        _proxy.GetInternetAccess();
         _ui.RunUntil(() => indication.CanInternetAccess);
         Assert.Contains("CanInternetAccess", raised);
 
         Disconnect();
-        _proxy.GetInternetAccess();
         _ui.RunUntil(() => !indication.CanInternetAccess);
         indication.OnNavigatedFrom(null);
         Delete("indicator-airport");

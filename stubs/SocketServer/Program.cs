@@ -168,9 +168,10 @@ static class Program
                     network.IsConnected = false;
                 }
                 Send("CONNECT_DISCONNECT", 1);
+                SendInternetAccess(true);
                 break;
             case "GET_IS_INTERNET_ACCESS":
-                Send(name, _networks.Any(n => n.IsConnected && n.IsInternetAccess == InternetAccessType.True));
+                SendInternetAccess(false);
                 break;
             case "GET_IS_CARD_IN":
                 Send(_cardIn ? "CARD_PLUG_IN" : "CARD_PLUG_OUT", null);
@@ -234,12 +235,25 @@ static class Program
             }
         }
         Send("CONNECT_DISCONNECT", matched ? 1 : 0);
+        if (matched)
+        {
+            SendInternetAccess(true);
+        }
     }
 
-    static void Send(string name, object parameter)
+    /// <summary>
+    /// Whether the joined network reaches the internet: to the proxy that asked, or to every proxy
+    /// when a connect joins a network or a disconnect drops it, as the adapter reports it.
+    /// </summary>
+    static void SendInternetAccess(bool toAll)
+    {
+        Send("GET_IS_INTERNET_ACCESS", _networks.Any(n => n.IsConnected && n.IsInternetAccess == InternetAccessType.True), toAll);
+    }
+
+    static void Send(string name, object parameter, bool toAll = false)
     {
         string line = MarkupMessage.Format(name, parameter);
-        foreach (StreamWriter client in _requester != null ? new[] { _requester } : Clients.ToArray())
+        foreach (StreamWriter client in _requester != null && !toAll ? new[] { _requester } : Clients.ToArray())
         {
             try
             {
