@@ -11,6 +11,7 @@ using Atheros.Toolkit;
 using Atheros.Toolkit.Diagnostics;
 using Brilerel.SocektServer.Services;
 using Brilerel.WirelessNetworkManagement.Services;
+using Microsoft.Win32;
 using Xunit;
 
 /// <summary>
@@ -118,6 +119,32 @@ public class UiThread : SynchronizationContext
                 action();
             }
             Assert.True(watch.ElapsedMilliseconds < 15000, "timed out");
+        }
+    }
+}
+
+/// <summary>
+/// The auto-connect stored when it is made, put back when it is disposed, or deleted where none
+/// was; Mono writes its registry file out at the flush. The test classes that change the setting
+/// run one at a time (DisableTestParallelization), so one's put-back undoes no other's setting.
+/// </summary>
+public class StoredAutoConnect : IDisposable
+{
+    readonly object _stored = RegGetSetHelper.GetValue(ServiceFixture.RegistryKey, "IsHotSpotAutoConnect", null);
+
+    public void Dispose()
+    {
+        using (RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\Atheros\\Brilerel"))
+        {
+            if (_stored == null)
+            {
+                key.DeleteValue("IsHotSpotAutoConnect", false);
+            }
+            else
+            {
+                key.SetValue("IsHotSpotAutoConnect", _stored);
+            }
+            key.Flush();
         }
     }
 }

@@ -9,10 +9,11 @@ using Brilerel.WirelessNetworkManagement.Views;
 using Xunit;
 
 [Collection("service")]
-public class ServiceLinkTests
+public class ServiceLinkTests : IDisposable
 {
     readonly ServiceFixture _service;
     readonly WNMProxy _proxy;
+    readonly StoredAutoConnect _stored = new StoredAutoConnect();
 
     public ServiceLinkTests(ServiceFixture service)
     {
@@ -23,6 +24,11 @@ public class ServiceLinkTests
             _service.Device("CARD_PLUG_IN");
             ServiceFixture.Until(() => _proxy.IsCardIn && _proxy.HotSpotNetworkList.Count == 3);
         }
+    }
+
+    public void Dispose()
+    {
+        _stored.Dispose();
     }
 
     DCCredential Add(string name, string realm)

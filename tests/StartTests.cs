@@ -54,6 +54,7 @@ public class StartTests
             root = Path.GetDirectoryName(root.TrimEnd('/'));
         }
         // Auto-connect on, as on a first start; Mono writes its registry file out at a flush.
+        var stored = new StoredAutoConnect();
         using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Atheros\\Brilerel"))
         {
             key.SetValue("IsHotSpotAutoConnect", true);
@@ -119,7 +120,9 @@ public class StartTests
             {
                 host.Kill();
             }
-            Assert.True(host.WaitForExit(30000));
+            bool exited = host.WaitForExit(30000);
+            stored.Dispose();
+            Assert.True(exited);
         }
         ServiceFixture.Until(() => services().Length == 0);
     }

@@ -24,6 +24,7 @@ public abstract class UiThreadTests : IDisposable
     protected readonly WNMProxy _proxy;
     protected readonly RecordingWizardService _wizard = new RecordingWizardService();
     readonly SynchronizationContext _saved = SynchronizationContext.Current;
+    readonly StoredAutoConnect _stored = new StoredAutoConnect();
 
     protected UiThreadTests(ServiceFixture service)
     {
@@ -41,6 +42,7 @@ public abstract class UiThreadTests : IDisposable
     {
         ServiceKit.Register<IWNMProxy>(_service.Proxy);
         SynchronizationContext.SetSynchronizationContext(_saved);
+        _stored.Dispose();
     }
 
     /// <summary>
