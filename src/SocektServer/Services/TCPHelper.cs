@@ -110,8 +110,8 @@ namespace Brilerel.SocektServer.Services
                 // afterwards each row advances 20 bytes.
                 offset += 8;
                 // The local port is in network byte order, so the first byte is the high byte;
-                // e.g. bytes 0x1F 0x41 give port 8001.
-                int Port = ((int)SrcBuffer[offset] << 8) + ((int)SrcBuffer[(offset + 1)] + ((int)SrcBuffer[(offset + 2)] << 24) + ((int)SrcBuffer[(offset + 3)] << 16));
+                // e.g. bytes 0x1F 0x41 give port 8001. The upper two bytes are undefined.
+                int Port = ((int)SrcBuffer[offset] << 8) + (int)SrcBuffer[(offset + 1)];
                 CurEntryTable.Table[Count].Port = Port;
                 offset += 12;
             }
