@@ -62,6 +62,7 @@ public class ServiceLinkTests : IDisposable
         Assert.True(_proxy.AddCredentialEvent.WaitOne(0));
         DCCredential second = Add("list-b", "b.example");
         Assert.True(second.Id > first.Id);
+        Assert.True(_proxy.AddCredentialEvent.WaitOne(1000));
 
         var edited = new DCCredential(second) { Username = "changed" };
         _proxy.EditCredential(edited);
@@ -73,6 +74,8 @@ public class ServiceLinkTests : IDisposable
         _proxy.DeleteCredential(first);
         _proxy.DeleteCredential(second);
         ServiceFixture.Until(() => !_proxy.NetworkCredentials.ToArray().Any(c => c.Id == first.Id || c.Id == second.Id));
+        // Only the first list that holds an added name confirms it, so a later add does not wait.
+        Assert.False(_proxy.AddCredentialEvent.WaitOne(0));
     }
 
     [Fact]

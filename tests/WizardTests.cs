@@ -117,8 +117,11 @@ public class WizardTests : UiThreadTests
         FillTtls(page);
         Assert.True(page.OkayCommand.CanExecute(null));
 
+        int requeried = 0;
+        page.OkayCommand.CanExecuteChanged += (s, e) => requeried++;
         page.OkayCommand.Execute(null);
         Assert.False(page.OkayCommand.CanExecute(null));
+        Assert.Equal(1, requeried);
         _ui.RunUntil(() => _wizard.Visits.Count == 1);
         Assert.Equal("CreateNetworkCredentialResultView", _wizard.Visits[0].Key);
         Assert.Equal("home.example", Stored("wizard-created").RealName);

@@ -568,13 +568,14 @@ namespace Brilerel.WirelessNetworkManagement.Services
                     foreach (DCCredential net in list)
                     {
                         NetworkCredentials.Add(net);
-                        // Matching is by CredentialName only. AddCredentialEvent is an
-                        // AutoResetEvent, so one waiting thread is released per matching entry in
-                        // each refreshed list.
+                        // Matching is by CredentialName only. The first list that holds the name
+                        // releases one waiting thread; the record is then cleared, so later
+                        // refreshes leave AddCredentialEvent unsignaled.
                         if (recordAddedDCCredential != null
                             && recordAddedDCCredential.CredentialName == net.CredentialName)
                         {
                             AddCredentialEvent.Set();
+                            recordAddedDCCredential = null;
                         }
                     }
                 }

@@ -236,8 +236,7 @@ namespace Brilerel.WirelessNetworkManagement.Views
             int pos = -1;
             for (int i = 0; i < NetworkCredentials.Count; i++)
             {
-                // Matches by Id, while SetPostionCredential matches by name; the two agree only
-                // while names are unique.
+                // Matches by Id, as SetPostionCredential does, since names may repeat.
                 if (this.SelectedCredential.Id == NetworkCredentials[i].Id)
                 {
                     pos = i;
@@ -259,7 +258,7 @@ namespace Brilerel.WirelessNetworkManagement.Views
             int pos = -1;
             for (int i = 0; i < NetworkCredentials.Count; i++)
             {
-                if (this.SelectedCredential.CredentialName == NetworkCredentials[i].CredentialName)
+                if (this.SelectedCredential.Id == NetworkCredentials[i].Id)
                 {
                     pos = i;
                     break;
@@ -389,9 +388,9 @@ namespace Brilerel.WirelessNetworkManagement.Views
             string original = this.RenamingCredential?.CredentialName;
             if (!string.IsNullOrEmpty(name) && !string.IsNullOrEmpty(original) && original != name)
             {
-                DCCredential temp = this.SelectedCredential;
+                DCCredential temp = this.RenamingCredential;
 
-                // Changes the selected item in place before the duplicate check, so a rejected
+                // Changes the renamed item in place before the duplicate check, so a rejected
                 // name stays on that object until the reload below replaces the list.
                 temp.CredentialName = name;
 

@@ -423,6 +423,9 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
             {
                 this._networkCredential.Type = CredentialType.CredType_UserNamePassword;
             }
+            // The event is reset before the add, so a signal left from an earlier add does not
+            // count as a success, and a quick confirmation of this one is kept for the wait.
+            _configProxy.AddCredentialEvent.Reset();
             this._configProxy.AddCredential(this._networkCredential);
 
             // With no network to connect to, the page waits in the background for the add to be
@@ -430,11 +433,8 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
             if (this._selectedNetwork == null)
             {
                 _canOk = false;
+                this.OkayCommand.RaiseCanExecuteChanged();
 
-                // The event is reset before the wait starts, so a signal left from an earlier add
-                // does not count as a success. A confirmation that arrives before this reset is
-                // lost.
-                _configProxy.AddCredentialEvent.Reset();
                 ThreadPool.QueueUserWorkItem(WaitForCredentialAdded);
                 return;
             }

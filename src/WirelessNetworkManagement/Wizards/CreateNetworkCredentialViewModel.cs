@@ -396,6 +396,9 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
                 this._networkCredential.Type = CredentialType.CredType_UserNamePassword;
             }
 
+            // Reset before AddCredential, so a signal left from an earlier add does not count
+            // and a quick confirmation of this one is kept for the wait below.
+            this._configProxy.AddCredentialEvent.Reset();
             _configProxy.AddCredential(this._networkCredential);
 
             // Without a target network the page waits for the proxy to confirm the add; _canOk
@@ -403,9 +406,7 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
             if (this._selectedNetwork == null)
             {
                 _canOk = false;
-                // Reset right after AddCredential and before the wait starts; a signal that
-                // arrives in that gap is cleared and the wait then runs until timeout.
-                this._configProxy.AddCredentialEvent.Reset();
+                OkayCommand.RaiseCanExecuteChanged();
                 ThreadPool.QueueUserWorkItem(new WaitCallback(WaitForCredentialAdded));
             }
             else

@@ -164,14 +164,14 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
       }
     }
     /// <summary>
-    /// Keeps a 6-pixel gap from the right and bottom edges of the work area, e.g. a width of 1920
-    /// and a window of 420 gives Left = 1494. Manual startup is needed, or WPF would ignore Left
-    /// and Top.
+    /// Keeps a 6-pixel gap from the right and bottom edges of the work area, e.g. a right edge at
+    /// 1920 and a window of 420 gives Left = 1494. Manual startup is needed, or WPF would ignore
+    /// Left and Top.
     /// </summary>
     private static void SetWindowBottom(System.Windows.Window window)
     {
-      window.Left = SystemParameters.WorkArea.Width - window.Width - 6;
-      window.Top = SystemParameters.WorkArea.Height - window.Height - 6;
+      window.Left = SystemParameters.WorkArea.Right - window.Width - 6;
+      window.Top = SystemParameters.WorkArea.Bottom - window.Height - 6;
       window.WindowStartupLocation = WindowStartupLocation.Manual;
     }
   }
