@@ -94,8 +94,7 @@ namespace Brilerel.SocektServer.Services
                 {
                     // A second failure gives an empty table with zero entries, which GetFreePort
                     // treats as no result.
-                    TCPMibTCPTable TcpTableObj1f = new TCPMibTCPTable();
-                    return TcpTableObj1f;
+                    return new TCPMibTCPTable();
                 }
             }
             TCPMibTCPTable CurEntryTable = new TCPMibTCPTable();
@@ -111,7 +110,7 @@ namespace Brilerel.SocektServer.Services
                 offset += 8;
                 // The local port is in network byte order, so the first byte is the high byte;
                 // e.g. bytes 0x1F 0x41 give port 8001. The upper two bytes are undefined.
-                int Port = ((int)SrcBuffer[offset] << 8) + (int)SrcBuffer[(offset + 1)];
+                int Port = (SrcBuffer[offset] << 8) + SrcBuffer[offset + 1];
                 CurEntryTable.Table[Count].Port = Port;
                 offset += 12;
             }

@@ -21,7 +21,7 @@ namespace Brilerel.SocektServer.Services
                     Logging.Info("TCPPortProxy portList==null");
                     // A null result means the TCP table could not be read, so the fixed defaults
                     // stand in, matching the fallbacks used when starting the server.
-                    portList = new int[] { 8001, 8002 };
+                    portList = new int[] { SpectralPortHelper.DEFAULT_MANAGEMENT_PORT, WNMPortHelper.DEFAULT_MANAGEMENT_PORT };
                 }
                 Logging.Info("TCPPortProxy SpectralPort=" + portList[0].ToString() + ",HotSpotPort" +
                     portList[1].ToString());
