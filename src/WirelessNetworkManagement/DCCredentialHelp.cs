@@ -146,12 +146,11 @@ namespace Brilerel.WirelessNetworkManagement {
         }
 
         private static Boolean IsNotEqualNetwork( HotSpot20Network src, HotSpot20Network des ) {
-            Boolean isNotEqual = src.NetWorkName != des.NetWorkName ||
-                                 src.IsConnected != des.IsConnected ||
-                                 src.NetworkType != des.NetworkType ||
-                                 src.IsInternetAccess != des.IsInternetAccess||
-                                 CheckNotEqualSupportRealmList(src.SupportRealmList,des.SupportRealmList);
-            return isNotEqual;
+            return src.NetWorkName != des.NetWorkName ||
+                   src.IsConnected != des.IsConnected ||
+                   src.NetworkType != des.NetworkType ||
+                   src.IsInternetAccess != des.IsInternetAccess||
+                   CheckNotEqualSupportRealmList(src.SupportRealmList,des.SupportRealmList);
         }
 
         private static Boolean CheckNotEqualSupportRealmList(ObservableCollection<HotSpot20NetworkSupportInfo> src,
@@ -174,7 +173,7 @@ namespace Brilerel.WirelessNetworkManagement {
         }
 
         private static Boolean IsNotEqualSupportRealm(HotSpot20NetworkSupportInfo src, HotSpot20NetworkSupportInfo des) {
-            return src.RealmName != des.RealmName || !(src.CredentialEapMethod == des.CredentialEapMethod);
+            return src.RealmName != des.RealmName || src.CredentialEapMethod != des.CredentialEapMethod;
         }
 
         /// <summary>
@@ -183,7 +182,7 @@ namespace Brilerel.WirelessNetworkManagement {
         /// </summary>
         public static Boolean CheckExistRealmName( ObservableCollection<DCCredential> NetworkCredentials, HotSpot20Network SelectedNetwork ) {
 
-            Boolean isExitRealm = false;
+            Boolean isExistRealm = false;
             if ( null == NetworkCredentials || NetworkCredentials.Count == 0 ) {
                 return false;
             }
@@ -191,15 +190,15 @@ namespace Brilerel.WirelessNetworkManagement {
                 return false;
             }
             foreach ( HotSpot20NetworkSupportInfo item in SelectedNetwork.SupportRealmList ) {
-                foreach ( DCCredential item1 in NetworkCredentials ) {
-                    if ( item.RealmName == item1.RealName && (CREapMethod)item.CredentialEapMethod == item1.CredentialEapMethod) {
-                        isExitRealm = true;
+                foreach ( DCCredential credential in NetworkCredentials ) {
+                    if ( item.RealmName == credential.RealName && item.CredentialEapMethod == credential.CredentialEapMethod) {
+                        isExistRealm = true;
                         break;
                     }
                 }
             }
 
-            return isExitRealm;
+            return isExistRealm;
         }
         /// <summary>
         /// An empty or null list counts as not fetched, so callers never treat "no networks" as

@@ -237,7 +237,7 @@ namespace Brilerel.WirelessNetworkManagement
         return null;
       DCEncryptionKey result = null;
 
-      byte[] ssidData;
+      byte[] textKeyData;
       byte[] wepKeyData;
       byte[] keyData;
       switch (encryption)
@@ -256,8 +256,8 @@ namespace Brilerel.WirelessNetworkManagement
             }
           }
 
-          ssidData = Encoding.Default.GetBytes(key);
-          result = new DCEncryptionKey { key = ssidData, len = ssidData.Length };
+          textKeyData = Encoding.Default.GetBytes(key);
+          result = new DCEncryptionKey { key = textKeyData, len = textKeyData.Length };
           break;
 
         case DCEncryptionMethod.Tkip:
@@ -271,9 +271,9 @@ namespace Brilerel.WirelessNetworkManagement
           }
           else
           {
-            ssidData = Encoding.Default.GetBytes(key);
+            textKeyData = Encoding.Default.GetBytes(key);
 
-            result = new DCEncryptionKey { key = ssidData, len = ssidData.Length };
+            result = new DCEncryptionKey { key = textKeyData, len = textKeyData.Length };
           }
           break;
       }

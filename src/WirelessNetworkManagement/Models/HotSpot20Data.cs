@@ -121,9 +121,9 @@ namespace Brilerel.WirelessNetworkManagement.Models
       }
 
       HotSpot20NetworkSupportInfoCombine tmp;
-      foreach (HotSpot20NetworkSupportInfo per in SupportRealmList)
+      foreach (HotSpot20NetworkSupportInfo supportInfo in SupportRealmList)
       {
-        tmp = CheckExist(SupportRealmListCombine, per.RealmName);
+        tmp = CheckExist(SupportRealmListCombine, supportInfo.RealmName);
         if (tmp != null)
         {
           // Any repeat of a realm sets the flag, even when the EAP method is the same.
@@ -132,8 +132,8 @@ namespace Brilerel.WirelessNetworkManagement.Models
         else
         {
           tmp = new HotSpot20NetworkSupportInfoCombine();
-          tmp.RealmName = per.RealmName;
-          tmp.CredentialEapMethod = per.CredentialEapMethod;
+          tmp.RealmName = supportInfo.RealmName;
+          tmp.CredentialEapMethod = supportInfo.CredentialEapMethod;
           SupportRealmListCombine.Add(tmp);
         }
       }

@@ -19,13 +19,13 @@ namespace Brilerel.WirelessNetworkManagement.Services
     /// </summary>
     class NetworkMgrMonitor : INetworkMgrMonitor
     {
-        #region poxy service
+        #region proxy service
         public NetworkMgrMonitor()
         {
             // The proxy is only held as a local variable; its event subscription is what keeps
             // this monitor alive.
-            IWNMProxy _configProxy = ServiceLocator.GetInstance<IWNMProxy>();
-            _configProxy.IsDetectedHotSpotChanged += new EventHandler(Proxy_IsDetectedHotSpotChanged);
+            IWNMProxy configProxy = ServiceLocator.GetInstance<IWNMProxy>();
+            configProxy.IsDetectedHotSpotChanged += new EventHandler(Proxy_IsDetectedHotSpotChanged);
         }
         private void Proxy_IsDetectedHotSpotChanged(object sender, EventArgs e)
         {

@@ -6,12 +6,12 @@ using Brilerel.Infrastructure;
 namespace Brilerel.WirelessNetworkManagement.Services
 {
     /// <summary>
-    /// X509 certigication certain class
+    /// Helpers for X509 certificate stores
     /// </summary>
     public static class X509Help
     {
         /// <summary>
-        /// Find a cert from cert list with thumbpinr.
+        /// Find a cert from cert list with thumbprint.
         /// </summary>
         /// <param name="col">Cert list.</param>
         /// <param name="thumbprint">Thumbprint is the hash value of cert.</param>
@@ -23,12 +23,12 @@ namespace Brilerel.WirelessNetworkManagement.Services
             {
                 return null;
             }
-            foreach (X509Certificate2 type in col)
+            foreach (X509Certificate2 cert in col)
             {
                 // The comparison ignores case, so upper and lower hex thumbprints match.
-                if (string.Compare(thumbprint, type.Thumbprint, true) == 0)
+                if (string.Compare(thumbprint, cert.Thumbprint, true) == 0)
                 {
-                    return type;
+                    return cert;
                 }
             }
             return null;
@@ -70,11 +70,11 @@ namespace Brilerel.WirelessNetworkManagement.Services
         /// Returns null when the store cannot be opened; OpenExistingOnly stops a missing store
         /// being created.
         /// </summary>
-        private static X509Certificate2Collection GetCertList(StoreName type, StoreLocation location)
+        private static X509Certificate2Collection GetCertList(StoreName storeName, StoreLocation location)
         {
             try
             {
-                X509Store store = new X509Store(type, location);
+                X509Store store = new X509Store(storeName, location);
                 store.Open(OpenFlags.OpenExistingOnly);
                 // The collection is taken before Close and is still returned after the store is
                 // closed.

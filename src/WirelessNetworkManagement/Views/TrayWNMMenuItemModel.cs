@@ -19,7 +19,7 @@ namespace Brilerel.WirelessNetworkManagement.Views
         {
             _configProxy = ServiceLocator.GetInstance<IWNMProxy>();
             SetAutoConnectCommand = new DelegateCommand<object>(SetAutoConnect, CanSetAutoConnect);
-            UnSetAutoConnectCommand = new DelegateCommand<object>(UnSetAutoConnect, UnCanSetAutoConnect);
+            UnSetAutoConnectCommand = new DelegateCommand<object>(UnSetAutoConnect, CanUnSetAutoConnect);
         }
 
         #region Commands
@@ -33,14 +33,10 @@ namespace Brilerel.WirelessNetworkManagement.Views
             _configProxy.SetHotSpotAutoConnect(true);
         }
 
-        /// <summary>
-        /// The non-short-circuit &amp; still reads IsHotSpotAutoConnectEnabled, but the result is
-        /// the same as with &amp;&amp;.
-        /// </summary>
         bool CanSetAutoConnect(object parameter)
         {
             return _configProxy.IsAvailable && _configProxy.IsCardIn && !_configProxy.IsHotSpotAutoConnect
-                 &_configProxy.IsHotSpotAutoConnectEnabled;
+                 && _configProxy.IsHotSpotAutoConnectEnabled;
         }
 
         #endregion SetAutoConnectCommand
@@ -54,10 +50,10 @@ namespace Brilerel.WirelessNetworkManagement.Views
             _configProxy.SetHotSpotAutoConnect(false);
         }
 
-        bool UnCanSetAutoConnect(object parameter)
+        bool CanUnSetAutoConnect(object parameter)
         {
             return _configProxy.IsAvailable && _configProxy.IsCardIn && _configProxy.IsHotSpotAutoConnect
-                 & _configProxy.IsHotSpotAutoConnectEnabled;
+                 && _configProxy.IsHotSpotAutoConnectEnabled;
         }
 
         #endregion UnSetAutoConnectCommand

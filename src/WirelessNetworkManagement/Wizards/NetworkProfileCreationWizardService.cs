@@ -12,11 +12,11 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
   public static class NetworkProfileCreationWizardService
   {
     public const string TRAY_WINDOW = "Brilerel.Tray.TrayView";
-    #region Prolerties
+    #region Properties
 
     private static IWizardService CreateAddCredentialWindowWizardService { get; set; }
 
-    #endregion Prolerties
+    #endregion Properties
 
     #region Methods
 
@@ -56,11 +56,11 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
     }
     #endregion Methods
 
-    #region Prolerties
+    #region Properties
 
     private static IWizardService AutoConnectCredentialWizardService { get; set; }
 
-    #endregion Prolerties
+    #endregion Properties
 
     #region Methods
 
@@ -93,11 +93,11 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
 
     #endregion Methods
 
-    #region Prolerties
+    #region Properties
 
     private static IWizardService ConnectHotSpotWizardService { get; set; }
 
-    #endregion Prolerties
+    #endregion Properties
 
     #region Methods
 
