@@ -23,12 +23,10 @@ namespace Brilerel.WirelessNetworkManagement.Converter
             {
                 return ResourceManager.GetLocalization<string>("WirelessNetworkManagement/WNWNetworkNoSupportCredentialListTip");
             }
-            string credName = ResourceManager.GetLocalization<string>("WirelessNetworkManagement/WNWWizardCreateNetworkCredentialNetworkNameLable");
             string eapInvalid= ResourceManager.GetLocalization<string>("WirelessNetworkManagement/WNWNetworkListTipEAPInvalid");
             string eapTls = ResourceManager.GetLocalization<string>("WirelessNetworkManagement/WNWNetworkListTipEAPTLS");
             string eapTtls = ResourceManager.GetLocalization<string>("WirelessNetworkManagement/WNWNetworkListTipEAPTTLS");
             string eapSim = ResourceManager.GetLocalization<string>("WirelessNetworkManagement/WNWNetworkListTipEAPSIM");
-            string doubt = ResourceManager.GetLocalization<string>("WirelessNetworkManagement/WNWDetectColon");
             StringBuilder sb = new StringBuilder();
             foreach (HotSpot20NetworkSupportInfo info in supportInfoList)
             {

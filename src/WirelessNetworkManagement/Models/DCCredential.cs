@@ -47,8 +47,6 @@ namespace Brilerel.WirelessNetworkManagement.Models
 	      Password = clone.Password;
 	      Domain = clone.Domain;
 	      Identity = clone.Identity;
-	      // Domain is assigned twice, which has no further effect.
-	      Domain = clone.Domain;
 	      CaCert = clone.CaCert;
 	      ClientCert = clone.ClientCert;
 	      PrivateKey = clone.PrivateKey;

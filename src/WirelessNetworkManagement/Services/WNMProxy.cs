@@ -702,8 +702,6 @@ namespace Brilerel.WirelessNetworkManagement.Services
         [MarkupEventHandlerAttribute(typeof(DetectedHotSpotEvent))]
         private void onDetectedHotSpotChanged(IMarkupEvent markupEvent, IWNMProxy context)
         {
-
-            DetectedHotSpotEvent evt = (DetectedHotSpotEvent)markupEvent;
             // Detected hotspots are passed on to listeners only while auto-connect is on.
             // Otherwise the event is ignored.
             if (IsHotSpotAutoConnect)

@@ -432,7 +432,6 @@ namespace Brilerel.WirelessNetworkManagement.Views
 
         private void DragDropCredential(DragDropParameters parameter)
         {
-            OrderCredential credential = new OrderCredential();
             DCCredential ddCredential = parameter.Data as DCCredential;
 
             if (ddCredential == null)
