@@ -494,7 +494,6 @@ namespace Brilerel.WirelessNetworkManagement.Wizards
 
             this.WizardService.GoTo("CreateNetworkCredentialResultView", creationResult);
         }
-    }
-
         #endregion
+    }
 }
