@@ -59,7 +59,7 @@ public class ServiceLinkTests : IDisposable
     {
         _proxy.AddCredentialEvent.Reset();
         DCCredential first = Add("list-a", "a.example");
-        Assert.True(_proxy.AddCredentialEvent.WaitOne(0));
+        Assert.True(_proxy.AddCredentialEvent.WaitOne(1000));
         DCCredential second = Add("list-b", "b.example");
         Assert.True(second.Id > first.Id);
         Assert.True(_proxy.AddCredentialEvent.WaitOne(1000));

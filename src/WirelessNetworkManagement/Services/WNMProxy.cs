@@ -569,13 +569,13 @@ namespace Brilerel.WirelessNetworkManagement.Services
                     {
                         NetworkCredentials.Add(net);
                         // Matching is by CredentialName only. The first list that holds the name
-                        // releases one waiting thread; the record is then cleared, so later
-                        // refreshes leave AddCredentialEvent unsignaled.
+                        // clears the record and then releases one waiting thread, so that thread
+                        // can record its next add and later refreshes leave the event unsignaled.
                         if (recordAddedDCCredential != null
                             && recordAddedDCCredential.CredentialName == net.CredentialName)
                         {
-                            AddCredentialEvent.Set();
                             recordAddedDCCredential = null;
+                            AddCredentialEvent.Set();
                         }
                     }
                 }
